@@ -38,7 +38,7 @@ namespace KillCounter
 
         /// <summary>
         /// Keys of peds that have already been paid. A corpse that stays in range is skipped on
-        /// every later tick. Only ResetCounters clears this list.
+        /// every later tick, in a later session too: nothing clears this list.
         /// </summary>
         private List<int> KilledPeds = new List<int>();
         /// <summary>
@@ -357,7 +357,6 @@ namespace KillCounter
             NumFedsKilled = 0;
             NumKilled = 0;
 
-            KilledPeds.Clear();
             RewardMessageStack.Clear();
             Peds.Clear();
         }
@@ -427,7 +426,8 @@ namespace KillCounter
 
         public void LoadHighscore()
         {
-            if(File.Exists("scripts\\KillCounterHighscore.log"))
+            // Built with the platform's separator: Mono maps the backslash when it reads, but not here.
+            if(File.Exists(Path.Combine("scripts", "KillCounterHighscore.log")))
             {
                 string contents = File.ReadAllText("scripts\\KillCounterHighscore.log");
                 // The whole file is read as one integer. SaveHighscore writes exactly that format.
