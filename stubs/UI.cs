@@ -38,17 +38,13 @@ namespace GTA
         {
             Caption = caption;
             Position = position;
-            Scale = scale;
             Color = color;
-            Font = font;
             Centered = centered;
         }
 
         public string Caption { get; }
         public Point Position { get; }
-        public float Scale { get; }
         public Color Color { get; }
-        public Font Font { get; }
         public bool Centered { get; }
 
         public void Draw()

@@ -55,16 +55,16 @@ namespace GTA
     public class Ped
     {
         private static int lastHandle;
+        private readonly int handle;
         private readonly HashSet<Ped> attackers = new HashSet<Ped>();
 
         public Ped(Model model, bool isHuman)
         {
-            Handle = ++lastHandle;
+            handle = ++lastHandle;
             Model = model;
             IsHuman = isHuman;
         }
 
-        public int Handle { get; }
         public Model Model { get; }
         public bool IsHuman { get; }
         public PointF Position { get; set; }
@@ -109,7 +109,7 @@ namespace GTA
         /// <summary>The handle, the same on every tick.</summary>
         public override int GetHashCode()
         {
-            return Handle;
+            return handle;
         }
     }
 }
