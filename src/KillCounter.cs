@@ -51,6 +51,7 @@ namespace KillCounter
         /// spent messages stay in the list, and only ResetCounters clears it.
         /// </summary>
         private List<Hashtable> RewardMessageStack = new List<Hashtable>();
+        private Random RewardVariance = new Random();
 
         private int NumKilled = 0;
         private int NumPedsKilled = 0;
@@ -233,7 +234,7 @@ namespace KillCounter
                         Message.Add("offset",0);
                         // Shifts the text 0 to 29 px left so rewards from kills close together do
                         // not sit exactly on top of each other.
-                        Message.Add("variance", new Random().Next(0, 30));
+                        Message.Add("variance", RewardVariance.Next(0, 30));
 
                         // The ped is added to KilledPeds before its bonus entry is dropped, so it
                         // cannot be started again as a fresh ped later in the session.
