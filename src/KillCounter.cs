@@ -94,15 +94,15 @@ namespace KillCounter
                 Ped TargetPed = ListOfPedsNearby[i];
                 int PedModelHash;
 
-                int iTargetPedModelHash = TargetPed.GetHashCode();
+                int iTargetPedHash = TargetPed.GetHashCode();
 
                 // A ped counts only if it is human, has not yet been paid, and the player has
                 // damaged it. Peds hurt only by others are ignored.
-                if (((TargetPed.IsHuman) && (!KilledPeds.Contains(iTargetPedModelHash)) && TargetPed.HasBeenDamagedBy(LocalPlayer)))
+                if (((TargetPed.IsHuman) && (!KilledPeds.Contains(iTargetPedHash)) && TargetPed.HasBeenDamagedBy(LocalPlayer)))
                 {
                     // This creates an empty table on first sight, so states from earlier ticks
                     // build up on the same table.
-                    Hashtable bonuses = this.GetPedBonuses(iTargetPedModelHash);
+                    Hashtable bonuses = this.GetPedBonuses(iTargetPedHash);
 
                     /* When still alive */
                     if (TargetPed.IsOnFire && !bonuses.ContainsKey(STATE_ON_FIRE))
@@ -163,7 +163,7 @@ namespace KillCounter
                         bonuses.Add(STATE_COVERKILL, 20);
                     }
                     
-                    Peds[iTargetPedModelHash] = bonuses;
+                    Peds[iTargetPedHash] = bonuses;
 
 
 
@@ -239,8 +239,8 @@ namespace KillCounter
                         // The ped is added to KilledPeds before its bonus entry is dropped, so it
                         // cannot be started again as a fresh ped later in the session.
                         RewardMessageStack.Add(Message);
-                        KilledPeds.Add(iTargetPedModelHash);
-                        Peds.Remove(iTargetPedModelHash);
+                        KilledPeds.Add(iTargetPedHash);
+                        Peds.Remove(iTargetPedHash);
                     }
                 }
             }
