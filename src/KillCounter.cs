@@ -254,8 +254,8 @@ namespace KillCounter
 
         private void onKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Next)
-            {//PageDown
+            if (e.KeyCode == Keys.PageDown)
+            {
                 this.SaveHighscore();
                 this.ResetCounters();
             }
