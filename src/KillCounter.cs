@@ -287,8 +287,8 @@ namespace KillCounter
 
                         // The black shadow is drawn first, 1 px down-right and slightly larger, so
                         // the yellow text lands on top of it.
-                        var shadow = new UIText(text, new Point(start_x - variance + 1, start_y - offset + 1), (float)0.72, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, true);
-                        var color = new UIText(text, new Point(start_x - variance, start_y - offset), (float)0.7, System.Drawing.Color.Yellow, GTA.Font.ChaletComprimeCologne, true);
+                        var shadow = new UIText(text, new Point(start_x - variance + 1, start_y - offset + 1), 0.72f, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, true);
+                        var color = new UIText(text, new Point(start_x - variance, start_y - offset), 0.7f, System.Drawing.Color.Yellow, GTA.Font.ChaletComprimeCologne, true);
                         shadow.Draw();
                         color.Draw();
 
