@@ -82,8 +82,7 @@ namespace KillCounter {
 
             // The native returns an int. Casting to uint reinterprets the bits, so values with the
             // top bit set can match the uint case labels.
-            var hash = Function.Call<int>(Hash.GET_PED_CAUSE_OF_DEATH, new InputArgument[] {target});
-            var deathWeapon = (uint)hash;
+            var deathWeapon = (uint)Function.Call<int>(Hash.GET_PED_CAUSE_OF_DEATH, target);
             // Several weapons share one label, for example all four pistol hashes give "Pistol".
             // Any hash not listed falls to "Unknown".
             switch (deathWeapon)
