@@ -371,7 +371,7 @@ namespace KillCounter
 	        // separators.
 	        int offsetX = (int)Math.Round(ResX * 0.025);
             int offsetY = (int)Math.Round(ResY * 0.25);
-            int maxOffsetY = (int)(ResY * 0.03);
+            int rowStepY = (int)(ResY * 0.03);
             float fScale = 0.5f;
             Color cFontColor = Color.Ivory;
 
@@ -382,25 +382,25 @@ namespace KillCounter
             string s_money = "Score: " + NumMoneyEarned;
             string s_highscore = "Highscore: " + NumHighscore;
 
-            var text_PedKills = new UIText(s_pedkills, new Point(offsetX, offsetY + (1) * maxOffsetY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
+            var text_PedKills = new UIText(s_pedkills, new Point(offsetX, offsetY + (1) * rowStepY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
             // Each shadow is 1 px left and 1 px down from its text and is drawn before it below.
-            var shadow_PedKills = new UIText(s_pedkills, new Point(offsetX - 1, offsetY + (1) * maxOffsetY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
+            var shadow_PedKills = new UIText(s_pedkills, new Point(offsetX - 1, offsetY + (1) * rowStepY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
         
-            var text_PoliceKills = new UIText(s_policekills, new Point(offsetX, offsetY + (2) * maxOffsetY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
-            var shadow_PoliceKills = new UIText(s_policekills, new Point(offsetX - 1, offsetY + (2) * maxOffsetY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
+            var text_PoliceKills = new UIText(s_policekills, new Point(offsetX, offsetY + (2) * rowStepY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
+            var shadow_PoliceKills = new UIText(s_policekills, new Point(offsetX - 1, offsetY + (2) * rowStepY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
 
-            var text_FedKills = new UIText(s_fedkills, new Point(offsetX, offsetY + (3) * maxOffsetY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
-            var shadow_FedKills = new UIText(s_fedkills, new Point(offsetX - 1, offsetY + (3) * maxOffsetY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
+            var text_FedKills = new UIText(s_fedkills, new Point(offsetX, offsetY + (3) * rowStepY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
+            var shadow_FedKills = new UIText(s_fedkills, new Point(offsetX - 1, offsetY + (3) * rowStepY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
 
 
-            var text_kills = new UIText(s_kills, new Point(offsetX, offsetY + (5) * maxOffsetY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
-            var shadow_kills = new UIText(s_kills, new Point(offsetX - 1, offsetY + (5) * maxOffsetY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
+            var text_kills = new UIText(s_kills, new Point(offsetX, offsetY + (5) * rowStepY), fScale, cFontColor, GTA.Font.ChaletComprimeCologne, false);
+            var shadow_kills = new UIText(s_kills, new Point(offsetX - 1, offsetY + (5) * rowStepY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
 
-            var text_money = new UIText(s_money, new Point(offsetX, offsetY + (7) * maxOffsetY), fScale, System.Drawing.Color.ForestGreen, GTA.Font.ChaletComprimeCologne, false);
-            var shadow_money = new UIText(s_money, new Point(offsetX - 1, offsetY + (7) * maxOffsetY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
+            var text_money = new UIText(s_money, new Point(offsetX, offsetY + (7) * rowStepY), fScale, System.Drawing.Color.ForestGreen, GTA.Font.ChaletComprimeCologne, false);
+            var shadow_money = new UIText(s_money, new Point(offsetX - 1, offsetY + (7) * rowStepY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
 
-            var text_highscore = new UIText(s_highscore, new Point(offsetX, offsetY + (8) * maxOffsetY), fScale, System.Drawing.Color.LightBlue, GTA.Font.ChaletComprimeCologne, false);
-            var shadow_highscore = new UIText(s_highscore, new Point(offsetX - 1, offsetY + (8) * maxOffsetY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
+            var text_highscore = new UIText(s_highscore, new Point(offsetX, offsetY + (8) * rowStepY), fScale, System.Drawing.Color.LightBlue, GTA.Font.ChaletComprimeCologne, false);
+            var shadow_highscore = new UIText(s_highscore, new Point(offsetX - 1, offsetY + (8) * rowStepY + 1), fScale, System.Drawing.Color.Black, GTA.Font.ChaletComprimeCologne, false);
 
             shadow_PedKills.Draw();
             text_PedKills.Draw();
